@@ -114,9 +114,9 @@ namespace installer
         void PlatformCall(string arguments, string path, bool wait = true)
         {
             int i = path.IndexOf(".exe");
-            // The executable is the text up to and including the first ".exe", so
-            // "C:\p\platform.exe -x" gives "C:\p\platform.exe".
-            var p1 = path.Substring(0, i + 4);
+            // The executable is the text up to and including the first ".exe", without the quote
+            // of a quoted command line, so "C:\p\platform.exe -x" gives "C:\p\platform.exe".
+            var p1 = path.Substring(0, i + 4).TrimStart('"');
             var p2 = new Process();
             p2.StartInfo.FileName = p1;
             p2.StartInfo.Arguments = arguments;

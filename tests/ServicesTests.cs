@@ -73,6 +73,10 @@ namespace installer
             Assert.Equal("Выполняется", WaitForState("Prod", "Выполняется"));
             services.StopService(s);
             Assert.Equal("Остановлено", WaitForState("Prod", "Остановлено"));
+            // A command line is quoted when its folder holds spaces.
+            File.WriteAllLines(Path.Combine(folder, "Docs"), new[] { "Stopped", "\"" + Platform + "\" -service" });
+            services.StartService(Find("Docs"));
+            Assert.Equal("Выполняется", WaitForState("Docs", "Выполняется"));
         }
 
         [Fact]
