@@ -59,17 +59,19 @@ namespace installer
         {
             try
             {
-                var s = new ServiceController(name);
-                switch (s.Status)
+                using (var s = new ServiceController(name))
                 {
-                    case ServiceControllerStatus.Stopped: return "Остановлено";                        
-                    case ServiceControllerStatus.StartPending: return "Запуск";
-                    case ServiceControllerStatus.StopPending: return "Останавливается";
-                    case ServiceControllerStatus.Running: return "Выполняется";
-                    case ServiceControllerStatus.ContinuePending: return "Ожидается возобновление работы";
-                    case ServiceControllerStatus.PausePending: return "Ожидается приостановка";
-                    case ServiceControllerStatus.Paused: return "Приостановлено";
-                    default: return s.Status.ToString();
+                    switch (s.Status)
+                    {
+                        case ServiceControllerStatus.Stopped: return "Остановлено";                        
+                        case ServiceControllerStatus.StartPending: return "Запуск";
+                        case ServiceControllerStatus.StopPending: return "Останавливается";
+                        case ServiceControllerStatus.Running: return "Выполняется";
+                        case ServiceControllerStatus.ContinuePending: return "Ожидается возобновление работы";
+                        case ServiceControllerStatus.PausePending: return "Ожидается приостановка";
+                        case ServiceControllerStatus.Paused: return "Приостановлено";
+                        default: return s.Status.ToString();
+                    }
                 }
             }
             catch
@@ -117,21 +119,23 @@ namespace installer
             // The executable is the text up to and including the first ".exe", without the quote
             // of a quoted command line, so "C:\p\platform.exe -x" gives "C:\p\platform.exe".
             var p1 = path.Substring(0, i + 4).TrimStart('"');
-            var p2 = new Process();
-            p2.StartInfo.FileName = p1;
-            p2.StartInfo.Arguments = arguments;
-            p2.StartInfo.UseShellExecute = true;
-            // The runas verb requests elevation and takes effect only because UseShellExecute is
-            // true.
-            p2.StartInfo.Verb = "runas";
-            p2.Start();
-            // Start and stop return at once, and their outcome shows up through the status
-            // refresh.
-            if (!wait)
-                return;
-            p2.WaitForExit();
-            if (p2.ExitCode != 0)
-                throw new Exception("Ошибка выполнения " + arguments);
+            using (var p2 = new Process())
+            {
+                p2.StartInfo.FileName = p1;
+                p2.StartInfo.Arguments = arguments;
+                p2.StartInfo.UseShellExecute = true;
+                // The runas verb requests elevation and takes effect only because UseShellExecute is
+                // true.
+                p2.StartInfo.Verb = "runas";
+                p2.Start();
+                // Start and stop return at once, and their outcome shows up through the status
+                // refresh.
+                if (!wait)
+                    return;
+                p2.WaitForExit();
+                if (p2.ExitCode != 0)
+                    throw new Exception("Ошибка выполнения " + arguments);
+            }
         }
     }
 }

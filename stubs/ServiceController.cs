@@ -17,7 +17,7 @@ namespace System.ServiceProcess
         Paused = 7
     }
 
-    public class ServiceController
+    public class ServiceController : IDisposable
     {
         public ServiceController(string name)
         {
@@ -35,6 +35,11 @@ namespace System.ServiceProcess
                     throw new InvalidOperationException("Service " + ServiceName + " was not found.");
                 return (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), File.ReadLines(file).First());
             }
+        }
+
+        // A file holds no handle, so there is nothing to release.
+        public void Dispose()
+        {
         }
 
         public static ServiceController[] GetServices()
