@@ -118,22 +118,22 @@ namespace installer
             int i = path.IndexOf(".exe");
             // The executable is the text up to and including the first ".exe", without the quote
             // of a quoted command line, so "C:\p\platform.exe -x" gives "C:\p\platform.exe".
-            var p1 = path.Substring(0, i + 4).TrimStart('"');
-            using (var p2 = new Process())
+            var fileName = path.Substring(0, i + 4).TrimStart('"');
+            using (var process = new Process())
             {
-                p2.StartInfo.FileName = p1;
-                p2.StartInfo.Arguments = arguments;
-                p2.StartInfo.UseShellExecute = true;
+                process.StartInfo.FileName = fileName;
+                process.StartInfo.Arguments = arguments;
+                process.StartInfo.UseShellExecute = true;
                 // The runas verb requests elevation and takes effect only because UseShellExecute is
                 // true.
-                p2.StartInfo.Verb = "runas";
-                p2.Start();
+                process.StartInfo.Verb = "runas";
+                process.Start();
                 // Start and stop return at once, and their outcome shows up through the status
                 // refresh.
                 if (!wait)
                     return;
-                p2.WaitForExit();
-                if (p2.ExitCode != 0)
+                process.WaitForExit();
+                if (process.ExitCode != 0)
                     throw new Exception("Ошибка выполнения " + arguments);
             }
         }
